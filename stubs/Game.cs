@@ -73,3 +73,67 @@ public class StartOfRound : MonoBehaviour {
         Debug.Log($"Round on {saveFile}, map seed {randomMapSeed}");
     }
 }
+
+/// <summary>Opens the main menu and plays a round, each in place of what was shown before.</summary>
+public static class Game {
+    private const string MainMenu = @"MainMenu
+ -Canvas
+  MenuContainer|MenuManager|AudioSource
+   LobbyHostSettings
+    FilesPanel
+    NormalOptions
+     LobbyNameField|TMP_InputField
+    LANOptions
+     Local
+     AllowRemote
+     -ServerNameField|TMP_InputField
+      Text Area
+       Placeholder|TMP_Text|text=Server name
+   -DeleteFileConfirmation
+    Panel
+     Back|Button
+     Delete|Button|DeleteFileButton
+   -MenuNotification|TMP_Text";
+
+    private static GameObject shown;
+
+    private static GameObject Show(GameObject root) {
+        if (shown != null) Object.Destroy(shown);
+        shown = root;
+        root.Enter();
+        return root;
+    }
+
+    public static MenuManager OpenMenu() {
+        Transform canvas = Show(AssetBundle.Read(MainMenu.Split('\n')).LoadAsset<GameObject>("MainMenu")).transform.Find("Canvas");
+        Transform container = canvas.Find("MenuContainer");
+        MenuManager menu = container.GetComponent<MenuManager>();
+        bool lan = GameNetworkManager.Instance.disableSteam;
+        menu.HostSettingsScreen = container.Find("LobbyHostSettings").gameObject;
+        menu.HostSettingsOptionsLAN = container.Find("LobbyHostSettings/LANOptions").gameObject;
+        menu.HostSettingsOptionsLAN.SetActive(lan);
+        container.Find("LobbyHostSettings/NormalOptions").gameObject.SetActive(!lan);
+        menu.lobbyNameInputField = container.Find("LobbyHostSettings/NormalOptions/LobbyNameField").GetComponent<TMP_InputField>();
+        menu.MenuAudio = container.GetComponent<AudioSource>();
+        menu.menuNotification = container.Find("MenuNotification").gameObject;
+
+        Transform confirmation = container.Find("DeleteFileConfirmation");
+        DeleteFileButton delete = confirmation.Find("Panel/Delete").GetComponent<DeleteFileButton>();
+        delete.deleteFileSFX = new AudioClip { name = "DeleteFile" };
+        void Close() {
+            confirmation.gameObject.SetActive(false);
+            menu.HostSettingsScreen.SetActive(true);
+        }
+        confirmation.Find("Panel/Back").GetComponent<Button>().onClick.AddListener(Close);
+        confirmation.Find("Panel/Delete").GetComponent<Button>().onClick.AddListener(() => { delete.DeleteFile(); Close(); });
+
+        canvas.gameObject.SetActive(true);
+        return menu;
+    }
+
+    /// <summary>Plays a round on the current save, then opens the main menu again.</summary>
+    public static MenuManager Host() {
+        Show(new GameObject("Round", false)).AddComponent<StartOfRound>();
+        return OpenMenu();
+    }
+}
