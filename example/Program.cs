@@ -1,5 +1,5 @@
 // The host's part: makes the game's manager, loads the plugin from its DLL as the mod loader does, opens the main
-// menu and prints it, then takes one command a line: click PATH, type PATH TEXT, host.
+// menu and prints it (texts, and a list's scroll sensitivity), then takes one command a line: click PATH, type PATH TEXT, host.
 // Arguments: the game's data folder (saves, BepInEx/config), the game build (default 80), and "lan" for no Steam.
 using System;
 using System.IO;
@@ -44,7 +44,8 @@ static string PathOf(Transform transform) => (transform.parent == null ? "" : Pa
 
 static void Print(Transform transform, string indent) {
     if (!transform.gameObject.activeSelf) return;
-    string text = transform.GetComponent<TMP_Text>()?.text ?? transform.GetComponent<TMP_InputField>()?.text;
+    string text = transform.GetComponent<TMP_Text>()?.text ?? transform.GetComponent<TMP_InputField>()?.text
+        ?? transform.GetComponent<ScrollRect>()?.scrollSensitivity.ToString();
     Console.WriteLine(indent + transform.name + (text == null ? "" : $" \"{text}\""));
     foreach (Transform child in transform) Print(child, indent + "  ");
 }
