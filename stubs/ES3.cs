@@ -24,10 +24,12 @@ public static class ES3 {
         File.WriteAllText(new ES3Settings(filePath).FullPath, keys.ToJsonString());
     }
     public static T Load<T>(string key, string filePath) {
-        if (!KeyExists(key, filePath)) throw new KeyNotFoundException($"Key \"{key}\" was not found in file \"{filePath}\".");
-        return Read(filePath)[key].Deserialize<T>();
+        if (!Read(filePath).TryGetPropertyValue(key, out JsonNode value)) throw new KeyNotFoundException($"Key \"{key}\" was not found in file \"{filePath}\".");
+        return value.Deserialize<T>();
     }
-    public static T Load<T>(string key, string filePath, T defaultValue) => KeyExists(key, filePath) ? Load<T>(key, filePath) : defaultValue;
+    public static T Load<T>(string key, string filePath, T defaultValue) {
+        return Read(filePath).TryGetPropertyValue(key, out JsonNode value) ? value.Deserialize<T>() : defaultValue;
+    }
     public static bool KeyExists(string key, string filePath) => Read(filePath).ContainsKey(key);
     public static bool FileExists(string filePath) => File.Exists(new ES3Settings(filePath).FullPath);
     public static void DeleteFile(ES3Settings settings) => File.Delete(settings.FullPath);

@@ -118,14 +118,15 @@ public static class Game {
         menu.menuNotification = container.Find("MenuNotification").gameObject;
 
         Transform confirmation = container.Find("DeleteFileConfirmation");
-        DeleteFileButton delete = confirmation.Find("Panel/Delete").GetComponent<DeleteFileButton>();
+        Transform deleteButton = confirmation.Find("Panel/Delete");
+        DeleteFileButton delete = deleteButton.GetComponent<DeleteFileButton>();
         delete.deleteFileSFX = new AudioClip { name = "DeleteFile" };
         void Close() {
             confirmation.gameObject.SetActive(false);
             menu.HostSettingsScreen.SetActive(true);
         }
         confirmation.Find("Panel/Back").GetComponent<Button>().onClick.AddListener(Close);
-        confirmation.Find("Panel/Delete").GetComponent<Button>().onClick.AddListener(() => { delete.DeleteFile(); Close(); });
+        deleteButton.GetComponent<Button>().onClick.AddListener(() => { delete.DeleteFile(); Close(); });
 
         canvas.gameObject.SetActive(true);
         return menu;

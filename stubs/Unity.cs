@@ -35,7 +35,7 @@ namespace UnityEngine
                 }
                 copy.components.Add(clone);
             }
-            foreach (Transform child in source.transform.children.ToList()) Copy(child.gameObject, copy.transform);
+            foreach (Transform child in source.transform.children) Copy(child.gameObject, copy.transform);
             return copy;
         }
         public static void Destroy(Object obj) {
