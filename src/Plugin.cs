@@ -394,9 +394,9 @@ namespace WaterSaves
                     fileConfig.Find("Seed/SeedNumberField").GetComponent<TMP_InputField>().onEndEdit.AddListener(delegate (string str) {
                         int newSeed;
 
-                        // An empty field means seed 0.
+                        // An empty field means seed 0; text that is no int keeps the seed in force.
                         if (String.IsNullOrEmpty(str)) newSeed = 0;
-                        else newSeed = int.Parse(str);
+                        else if (!int.TryParse(str, out newSeed)) newSeed = newFileSeed;
 
                         // Kept within the same 0 to 99999999 range the random roll produces.
                         newSeed = Mathf.Clamp(newSeed, 0, 99999999);

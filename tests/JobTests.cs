@@ -112,7 +112,7 @@ public class JobTests : IDisposable {
         Open();
         TMP_InputField field = Field("FileConfig/Seed/SeedNumberField");
         Assert.Equal(Plugin.newFileSeed.ToString(), field.text);
-        foreach ((string typed, int kept) in new[] { ("", 0), ("-5", 0), ("123456789", 99999999) }) {
+        foreach ((string typed, int kept) in new[] { ("", 0), ("-5", 0), ("123456789", 99999999), ("abc", 99999999), ("99999999999", 99999999) }) {
             Type(field, typed);
             Assert.Equal(kept.ToString(), field.text);
             Assert.Equal(kept, Plugin.newFileSeed);
