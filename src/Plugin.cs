@@ -76,7 +76,7 @@ namespace WaterSaves
                 List<CodeInstruction> codes = new List<CodeInstruction>(instructions);
 
                 MethodInfo unityRandomRange = AccessTools.Method(typeof(UnityEngine.Random), "Range", new Type[] { typeof(int), typeof(int) });
-                MethodInfo myRandVal = AccessTools.Method(typeof(Plugin), "GetCustomMapSeed");
+                MethodInfo getCustomMapSeed = AccessTools.Method(typeof(Plugin), "GetCustomMapSeed");
 
                 bool replaced = false;
 
@@ -98,7 +98,7 @@ namespace WaterSaves
                         // reach the stack. Nops replace them so the list keeps its length.
                         codes[i - 2] = new CodeInstruction(OpCodes.Nop);
                         codes[i - 1] = new CodeInstruction(OpCodes.Nop);
-                        codes[i] = new CodeInstruction(OpCodes.Call, myRandVal);
+                        codes[i] = new CodeInstruction(OpCodes.Call, getCustomMapSeed);
                         replaced = true;
                     }
                 }
@@ -297,7 +297,7 @@ namespace WaterSaves
             [HarmonyPrefix]
             public static void Start_Pre(MenuManager __instance) {
                 GameObject hostPanel = __instance.HostSettingsScreen; if (hostPanel == null) return;
-                Transform separatePanel = __instance.HostSettingsScreen.transform.Find("FilesPanel"); if (separatePanel == null) return;
+                Transform filesPanel = __instance.HostSettingsScreen.transform.Find("FilesPanel"); if (filesPanel == null) return;
 
                 // Without Steam, the LAN server-name field is reused as the name input for
                 // renaming. The other options move down 14 units to make room. This is skipped
@@ -419,12 +419,12 @@ namespace WaterSaves
                 });
 
                 // The game's own file panel is removed, and the list built above takes its place.
-                Destroy(separatePanel.gameObject);
+                Destroy(filesPanel.gameObject);
             }
 
             [HarmonyPatch("Start")]
             [HarmonyPostfix]
-            public static void Postfix(MenuManager __instance) {
+            public static void Start_Post(MenuManager __instance) {
                 int saveAmount = GetSaveCount();
 
                 // The array only grows here, so it holds an entry for every counted save.
