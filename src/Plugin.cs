@@ -366,7 +366,7 @@ namespace WaterSaves
                         if (string.IsNullOrEmpty(newName)) fileName.text = $"File {saveFile.fileNum + 1}";
                         else fileName.text = newName;
                         // The target file name is read on click, so it follows any renumbering.
-                        ES3.Save<string>("WaterSaves_SaveName", fileName.text, (string)(fileNameField.GetValue(saveFile)));
+                        ES3.Save<string>("WaterSaves_SaveName", fileName.text, (string)fileNameField.GetValue(saveFile));
                     });
                 }
 
@@ -460,7 +460,7 @@ namespace WaterSaves
                 }
 
                 if (anyIncompatible) {
-                    Debug.LogWarning($"[WaterSaves]: One or more additional save files are incompatible.");
+                    Debug.LogWarning("[WaterSaves]: One or more additional save files are incompatible.");
 
                     // The notification method takes a third bool argument from build 80 on, so the
                     // overload has to match the build.
