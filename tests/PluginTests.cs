@@ -11,17 +11,17 @@ using WaterSaves;
 using Xunit;
 
 // The plugin is loaded once, from its DLL by the loader stand-in; each test opens the game's menu on its own saves.
-public class JobTests : IDisposable {
+public class PluginTests : IDisposable {
     private static readonly string configFolder = Directory.CreateTempSubdirectory().FullName;
     private readonly string saves = Directory.CreateTempSubdirectory().FullName;
     private MenuManager menu;
 
-    static JobTests() {
+    static PluginTests() {
         Paths.ConfigPath = Application.persistentDataPath = configFolder;
         GameNetworkManager.Instance = new GameNetworkManager();
         Chainloader.Load(AppContext.BaseDirectory);
     }
-    public JobTests() {
+    public PluginTests() {
         Application.persistentDataPath = saves;
         GameNetworkManager.Instance = new GameNetworkManager();
     }
